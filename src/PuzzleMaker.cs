@@ -23,42 +23,34 @@ public class PuzzleMaker {
     }
 
     public void Generate() {
-        _openTiles = new List<int>();
-        for (int i = 0; i < NumTiles; i++) {
-            _openTiles.Add(i);
-            _tiles.Add(TileOrientation.Nothing);
-            _deathtiles.Add(TileOrientation.Nothing);
-        }
-        _closedTiles = new List<int>();
-        // Start cell is drawn from 0 to NumTiles-2, e.g. 0 to 98 for 100 tiles.
-        int startIndex = (int) (Random.value * (NumTiles-1));
-        _closedTiles.Add(startIndex);
-        _openTiles.Remove(startIndex);
-        
         bool generatePath = true;
         
         
-        // Retries until a path is built without an IndexOutOfRangeException. The state from a
-        // failed attempt stays in the lists.
+        // Retries until both paths are built without an IndexOutOfRangeException, which a walk
+        // throws when it is boxed in. Each attempt starts from fresh lists and a new start cell.
         while(generatePath) {
             try {
+                _openTiles = new List<int>();
+                _tiles = new List<TileOrientation>();
+                _deathtiles = new List<TileOrientation>();
+                _scrambles = new List<TileOrientation>();
+                for (int i = 0; i < NumTiles; i++) {
+                    _openTiles.Add(i);
+                    _tiles.Add(TileOrientation.Nothing);
+                    _deathtiles.Add(TileOrientation.Nothing);
+                }
+                _closedTiles = new List<int>();
+                // Start cell is drawn from 0 to NumTiles-2, e.g. 0 to 98 for 100 tiles.
+                int startIndex = (int) (Random.value * (NumTiles-1));
+                _closedTiles.Add(startIndex);
+                _openTiles.Remove(startIndex);
                 GeneratePath(startIndex);
+                GenerateDeathPath(startIndex);
                 generatePath = false;
             } catch (System.IndexOutOfRangeException) {
                 generatePath = true;
             }
         }
-
-        bool generateDeathPath = true;
-        while(generateDeathPath) {
-            try {
-                GenerateDeathPath(startIndex);
-                generateDeathPath = false;
-            } catch (System.IndexOutOfRangeException) {
-                generateDeathPath = true;
-            }
-        }
-        
     }
 
     public TileOrientation GetTileOrientationAtIndex(int index) {
@@ -74,12 +66,11 @@ public class PuzzleMaker {
         List<int> path = new List<int>();
         path.Add(startIndex);
         while(path.Count < difficulty) {
-            // The cast truncates, so the product maps onto Direction values 0 to 2, and onto 3
-            // only when Random.value is exactly 1.
-            Direction movement = (Direction) ((int) (Random.value * 3));
+            ThrowIfBoxedIn(currentIndex, gridsize);
+            Direction movement = (Direction) ((int) (Random.value * 4));
             // Redraws until the move stays on the grid and lands on a cell no path has used yet.
             while (HeadbuttWall(currentIndex, movement, gridsize)) {
-                movement = (Direction) ((int) (Random.value * 3));
+                movement = (Direction) ((int) (Random.value * 4));
             }
             currentIndex = NewIndex(currentIndex, movement, gridsize);
             path.Add(currentIndex);
@@ -135,9 +126,10 @@ public class PuzzleMaker {
         path.Add(startIndex);
         // The trap path is always six cells long, starting from the same cell as the real path.
         while(path.Count < 6) {
-            Direction movement = (Direction) ((int) (Random.value * 3));
+            ThrowIfBoxedIn(currentIndex, gridsize);
+            Direction movement = (Direction) ((int) (Random.value * 4));
             while (HeadbuttWall(currentIndex, movement, gridsize)) {
-                movement = (Direction) ((int) (Random.value * 3));
+                movement = (Direction) ((int) (Random.value * 4));
             }
             currentIndex = NewIndex(currentIndex, movement, gridsize);
             path.Add(currentIndex);
@@ -188,8 +180,7 @@ public class PuzzleMaker {
     private bool HeadbuttWall(int currentIndex, Direction movement, int gridsize) {
         switch (movement) {
             case Direction.Top:
-                // The check is > 0, not >= 0, so a move up onto index 0 is refused.
-                if (currentIndex - gridsize > 0 && !_closedTiles.Contains(currentIndex - gridsize)) {
+                if (currentIndex - gridsize >= 0 && !_closedTiles.Contains(currentIndex - gridsize)) {
                     return false;
                 }
                 break;
@@ -217,6 +208,13 @@ public class PuzzleMaker {
         return true;
     }
 
+    private void ThrowIfBoxedIn(int currentIndex, int gridsize) {
+        if (HeadbuttWall(currentIndex, Direction.Top, gridsize) && HeadbuttWall(currentIndex, Direction.Bottom, gridsize) &&
+            HeadbuttWall(currentIndex, Direction.Left, gridsize) && HeadbuttWall(currentIndex, Direction.Right, gridsize)) {
+            throw new System.IndexOutOfRangeException();
+        }
+    }
+
     private int NewIndex(int currentIndex, Direction movement, int gridsize) {
         switch (movement) {
             case Direction.Top:
@@ -233,9 +231,8 @@ public class PuzzleMaker {
     }
 
     public void Scramble() {
-        // Start (index 0) and the last index are skipped, and StartTile, EndTile and Nothing cells
-        // keep their solved values.
-        for (int i = 1; i < _tiles.Count-1; i++) {
+        // StartTile, EndTile and Nothing cells keep their solved values.
+        for (int i = 0; i < _tiles.Count; i++) {
             if (_tiles[i] == TileOrientation.UpDown) { //up down
                 // 1 + round(value) gives 1 or 2, i.e. UpDown or LeftRight.
                 _scrambles[i] = (TileOrientation)(1 + (Mathf.RoundToInt(Random.value)));
@@ -255,7 +252,7 @@ public class PuzzleMaker {
         
         // This runs after the real path pass, so cells shared by both paths take the trap path's
         // scramble.
-        for (int i = 1; i < _deathtiles.Count-1; i++) {
+        for (int i = 0; i < _deathtiles.Count; i++) {
             if (_deathtiles[i] == TileOrientation.UpDown) { //up down
                 _scrambles[i] = (TileOrientation)(1 + (Mathf.RoundToInt(Random.value)));
             }
