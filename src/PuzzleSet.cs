@@ -89,7 +89,6 @@ public class PuzzleSet : MonoBehaviour
         {
             _currentPuzzleIndex++;
             StartCoroutine(FinishPuzzleThenStartNewOne());
-            _puzzles[_currentPuzzleIndex].PuzzleCompleted += OnPuzzleCompleted;
         }
     }
 
@@ -152,13 +151,13 @@ public class PuzzleSet : MonoBehaviour
             _countdownText.text = timeLeft.ToString("F1");
             timeLeft -= Time.deltaTime;
 
-            // Play is called on every frame below the threshold, not just once.
-            if (timeLeft < 10f)
+            // Below its mark a warning is started only while it is not playing, so it is heard through.
+            if (timeLeft < 10f && !_tenSecondWarning.isPlaying)
             {
                 _tenSecondWarning.Play();
             }
 
-            if (timeLeft < 5f)
+            if (timeLeft < 5f && !_fiveSecondWarning.isPlaying)
             {
                 _fiveSecondWarning.Play();
             }

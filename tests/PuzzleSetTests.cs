@@ -38,7 +38,7 @@ public class PuzzleSetTests
     [Fact]
     public void JackingInPlaysThePuzzlesInTurnThenReturnsToThePlayer()
     {
-        var scene = new Scene(60f, 2, 2);
+        var scene = new Scene(60f, 2, 2, 2);
         int completed = 0;
         foreach (var puzzle in scene.Puzzles)
         {
