@@ -129,6 +129,7 @@ public class PuzzleSet : MonoBehaviour
             elapsed += Time.deltaTime;
             yield return null;
         }
+        canvasGroup.alpha = 1;
     }
 
     private IEnumerator FadeOutPuzzle(CanvasGroup canvasGroup)
@@ -141,6 +142,7 @@ public class PuzzleSet : MonoBehaviour
             elapsed += Time.deltaTime;
             yield return null;
         }
+        canvasGroup.alpha = 0;
     }
     
     private IEnumerator RunTimer()
