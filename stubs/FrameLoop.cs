@@ -32,6 +32,7 @@ namespace UnityEngine
             _started = new HashSet<MonoBehaviour>();
             _frame = 0;
             _time = 0;
+            Time.time = 0;
         }
 
         /// <summary>
@@ -43,6 +44,7 @@ namespace UnityEngine
             Time.deltaTime = seconds;
             _frame++;
             _time += seconds;
+            Time.time = (float)_time;
             foreach (var behaviour in _objects.SelectMany(o => o.Components).OfType<MonoBehaviour>().ToList())
             {
                 if (behaviour.enabled && behaviour.gameObject.activeSelf)

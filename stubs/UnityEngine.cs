@@ -76,10 +76,19 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
+        private float _playedAt;
+
         // There is no clip to end, so a source that was played stays playing.
         public bool isPlaying { get; private set; }
 
-        public void Play() => isPlaying = true;
+        // The playback position. Play starts the clip over from the beginning.
+        public float time => isPlaying ? Time.time - _playedAt : 0f;
+
+        public void Play()
+        {
+            isPlaying = true;
+            _playedAt = Time.time;
+        }
     }
 
     public class Camera : Behaviour
@@ -136,5 +145,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
+        public static float time { get; internal set; }
     }
 }

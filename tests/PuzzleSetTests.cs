@@ -90,6 +90,9 @@ public class PuzzleSetTests
 
         RunFrames(scene, 150);
         Assert.True(scene.FiveSecondWarning.isPlaying);
+        // Once started, a warning plays on and is not started over each frame.
+        Assert.True(scene.TenSecondWarning.time > 4f);
+        Assert.True(scene.FiveSecondWarning.time > 0f);
         Assert.True(scene.Glitch.enabled);
         Assert.False(scene.JackInPoint.Locked);
 
@@ -97,6 +100,11 @@ public class PuzzleSetTests
         Assert.True(scene.JackInPoint.Locked);
         Assert.False(scene.JackInPoint.IsComplete);
         Assert.False(scene.Glitch.enabled);
+
+        // Solving the puzzle that is still shown does not complete the locked point.
+        Scene.Click(scene.ShownPuzzle, 0);
+        RunFrames(scene, 60);
+        Assert.False(scene.JackInPoint.IsComplete);
     }
 
     [Fact]

@@ -21,9 +21,10 @@ namespace Assets.Scripts
             }
         }
 
+        // A point that the countdown has locked stays failed, even if its last puzzle is solved after.
         public void SetComplete()
         {
-            IsComplete = true;
+            IsComplete = !Locked;
         }
     }
 }
