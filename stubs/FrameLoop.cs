@@ -32,7 +32,6 @@ namespace UnityEngine
             _started = new HashSet<MonoBehaviour>();
             _frame = 0;
             _time = 0;
-            Time.time = 0;
         }
 
         /// <summary>
@@ -44,7 +43,6 @@ namespace UnityEngine
             Time.deltaTime = seconds;
             _frame++;
             _time += seconds;
-            Time.time = (float)_time;
             foreach (var behaviour in _objects.SelectMany(o => o.Components).OfType<MonoBehaviour>().ToList())
             {
                 if (behaviour.enabled && behaviour.gameObject.activeSelf)
@@ -64,6 +62,9 @@ namespace UnityEngine
                 }
             }
         }
+
+        /// <summary>The frame time run since the scene began.</summary>
+        internal static double Elapsed => _time;
 
         internal static void Add(GameObject gameObject) => _objects.Add(gameObject);
 
