@@ -301,8 +301,7 @@ public class PuzzleMaker {
     }
 
     private void RotateTile(int currentIndex) {
-        // 0 is AnyTile.
-        if (_scrambles[currentIndex] == 0) {
+        if (_scrambles[currentIndex] == TileOrientation.AnyTile) {
             return;
         }
         
