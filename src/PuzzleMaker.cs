@@ -234,19 +234,19 @@ public class PuzzleMaker {
         // StartTile, EndTile and Nothing cells keep their solved values.
         for (int i = 0; i < _tiles.Count; i++) {
             if (_tiles[i] == TileOrientation.UpDown) { //up down
-                // 1 + round(value) gives 1 or 2, i.e. UpDown or LeftRight.
-                _scrambles[i] = (TileOrientation)(1 + (Mathf.RoundToInt(Random.value)));
+                // UpDown + round(value) gives UpDown or LeftRight.
+                _scrambles[i] = TileOrientation.UpDown + Mathf.RoundToInt(Random.value);
             }
 
             if (_tiles[i] == TileOrientation.LeftRight) { //left right
-                _scrambles[i] = (TileOrientation)(1 + (Mathf.RoundToInt(Random.value)));
+                _scrambles[i] = TileOrientation.UpDown + Mathf.RoundToInt(Random.value);
             }
 
-            if ((int) _tiles[i] <= (int)TileOrientation.DownLeft &&
-                (int) _tiles[i] >= (int)TileOrientation.UpRight) {
+            if (_tiles[i] <= TileOrientation.DownLeft &&
+                _tiles[i] >= TileOrientation.UpRight) {
                 // Picks one of the four corners, 3 to 6, evenly. This relies on the corners being
                 // contiguous in TileOrientation.
-                _scrambles[i] = (TileOrientation)((int)TileOrientation.UpRight + (int) (Random.value * (((int)TileOrientation.DownLeft+1) - (int)TileOrientation.UpRight)));
+                _scrambles[i] = TileOrientation.UpRight + (int) (Random.value * (TileOrientation.DownLeft + 1 - TileOrientation.UpRight));
             }
         }
         
@@ -254,16 +254,16 @@ public class PuzzleMaker {
         // scramble.
         for (int i = 0; i < _deathtiles.Count; i++) {
             if (_deathtiles[i] == TileOrientation.UpDown) { //up down
-                _scrambles[i] = (TileOrientation)(1 + (Mathf.RoundToInt(Random.value)));
+                _scrambles[i] = TileOrientation.UpDown + Mathf.RoundToInt(Random.value);
             }
 
             if (_deathtiles[i] == TileOrientation.LeftRight) { //left right
-                _scrambles[i] = (TileOrientation)(1 + (Mathf.RoundToInt(Random.value)));
+                _scrambles[i] = TileOrientation.UpDown + Mathf.RoundToInt(Random.value);
             }
 
-            if ((int) _deathtiles[i] <= (int)TileOrientation.DownLeft &&
-                   (int) _deathtiles[i] >= (int)TileOrientation.UpRight) {
-                _scrambles[i] = (TileOrientation)((int)TileOrientation.UpRight + (int) (Random.value * (((int)TileOrientation.DownLeft+1) - (int)TileOrientation.UpRight)));
+            if (_deathtiles[i] <= TileOrientation.DownLeft &&
+                   _deathtiles[i] >= TileOrientation.UpRight) {
+                _scrambles[i] = TileOrientation.UpRight + (int) (Random.value * (TileOrientation.DownLeft + 1 - TileOrientation.UpRight));
             }
 
             // The trap cell is pinned, and RotateTile has no case for it, so it never changes.
